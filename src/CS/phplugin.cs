@@ -130,7 +130,7 @@ internal class PHConstants
    {
       Ok = 1, Cancel, Abort, Retry, Ignore, Yes, No, Close, Help, TryAgain, Continue, Timeout = 32000
    }
-   [DllImport("User32.dll")]
+   [DllImport("user32.dll")]
    public static extern int MessageBox(int h, string m, string c, int type);
 }
 }
