@@ -12,9 +12,9 @@ typedef struct
    char *lpData;
 } COPYDATASTRUCT;
 
-int MessageBox(int h, const char *m, const char *c, int type)
+int MessageBox(int hwnd, const char *text, const char *caption, int type)
 {
-   printf("[%s] %s\n", c, m);
+   printf("[%s] %s\n", caption, text);
    fflush(stdout);
    return 1;
 }

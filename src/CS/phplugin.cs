@@ -131,6 +131,6 @@ internal class PHConstants
       Ok = 1, Cancel, Abort, Retry, Ignore, Yes, No, Close, Help, TryAgain, Continue, Timeout = 32000
    }
    [DllImport("user32.dll")]
-   public static extern int MessageBox(int h, string m, string c, int type);
+   public static extern int MessageBox(int hwnd, string text, string caption, int type);
 }
 }
