@@ -97,7 +97,7 @@ public class phplugin : IPHPlugin
       cds.lpData = sFormula;
       int retint = PHConstants.SendMessage(hPwrHome, 74, iIndex, ref cds);
       if (retint != 0)
-         cds = (PHConstants.COPYDATASTRUCT)Marshal.PtrToStructure((System.IntPtr)retint,
+         cds = (PHConstants.COPYDATASTRUCT)Marshal.PtrToStructure((IntPtr)retint,
            typeof(PHConstants.COPYDATASTRUCT));
       return cds.lpData;
    }
@@ -110,7 +110,7 @@ public class phplugin : IPHPlugin
 
 internal class PHConstants
 {
-   [StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
+   [StructLayout(LayoutKind.Sequential)]
    public struct COPYDATASTRUCT
    {
       public int dwData;
